@@ -1,0 +1,80 @@
+using UnityEngine;
+
+public class GUITextureResolution : MonoBehaviour {
+	
+	public bool calculatePixelSize = false;
+	
+	public Texture2D texIphone960X2;
+	public Texture2D texIphone1136X2;
+	public Texture2D texIpad;
+	public Texture2D texIpadX2;
+	
+	private UITexture texture;
+	
+	private retinaProRuntimeDevice device;
+	private retinaProRuntimeScreen screen;
+	
+	void Awake () {
+		// Overrides the Inspector value, so resizing runs only if another script sets this after
+		// Awake.
+		calculatePixelSize = false;
+	}
+	
+	// Use this for initialization
+	void Start () {
+		texture = transform.GetComponent<UITexture>();
+		
+		retinaProAtlasController.sharedInstance.getActiveDevice(out device);
+		retinaProAtlasController.sharedInstance.getActiveScreen(out screen);
+		
+		if(device!=null){
+			// Other device names leave mainTexture unchanged.
+			switch(device.name){
+			case "iPad@2x":
+				texture.mainTexture = texIpadX2;
+			break;
+			case "iPad":
+				texture.mainTexture = texIpad;
+			break;
+			case "iPhone@2x":
+				// Any height but 960, or no screen, uses the 1136 image.
+				if(screen!=null){
+					if(screen.height==960){
+						texture.mainTexture = texIphone960X2;
+					}else if(screen.height==1136){
+						texture.mainTexture = texIphone1136X2;
+					}else{
+						texture.mainTexture = texIphone1136X2;
+					}
+				}else{
+					texture.mainTexture = texIphone1136X2;
+				}
+				
+			break;
+		}}else{
+			texture.mainTexture = texIpadX2;
+		}
+		
+		if(calculatePixelSize){
+			CalculatePixelSize();
+		}
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+			if(calculatePixelSize){
+			CalculatePixelSize();
+		}
+	
+	}
+	
+	private void CalculatePixelSize () {
+		if(device!=null){
+			// A 512-wide texture at pixelSize 1.5 gets width 768; fractions are truncated.
+			texture.width = (int)(((int)texture.mainTexture.width) * device.pixelSize);
+			texture.height = (int)(((int)texture.mainTexture.height) * device.pixelSize);
+		}
+	}
+}
