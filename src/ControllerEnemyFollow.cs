@@ -231,7 +231,7 @@ public class ControllerEnemyFollow : Controller
 				angleSkid = -Random.Range (5, 10);
 			} else if (GetPositionStand () == Position.Left) {
 				angleSkid = Random.Range (5, 10);
-			} else if (GetPositionStand () == Position.Center) {
+			} else if (GetPositionStand () == Position.Middle) {
 				if (Random.Range (0, 2) == 0) {
 					angleSkid = -Random.Range (5, 10);
 				} else angleSkid = Random.Range (5, 10);

@@ -40,7 +40,7 @@ public class TunnelObj : MonoBehaviour
         }
         else
         {
-            int dir = positiveDir ? -1 : 1;
+            int dir = 1;
             transform.Translate(Vector3.forward * dir * speed * Time.deltaTime, Space.Self);
         }
     }
