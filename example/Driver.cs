@@ -16,6 +16,7 @@ public class Driver
 	static readonly Vector3 centre = new Vector3(640f, 360f, 0f);
 	static readonly HashSet<AndroidPopup> seenPopups = new HashSet<AndroidPopup>();
 	static int seenShown;
+	static bool quitSent;
 
 	/// <summary>Launches the game (a fresh engine, the saved data of prefsFile, default "game.prefs" here) and runs
 	/// frames until the track has loaded.</summary>
@@ -26,6 +27,7 @@ public class Driver
 		AndroidPopup.open.Clear();
 		seenPopups.Clear();
 		seenShown = 0;
+		quitSent = false;
 		Host.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), platform, true);
 		Host.prefsFile = prefsFile ?? Path.Combine(Directory.GetCurrentDirectory(), "game.prefs");
 		if (seed.HasValue) Host.Seed(seed.Value);
@@ -53,7 +55,9 @@ public class Driver
 			case "background": Host.SendApplicationPause(true); return News();
 			case "foreground": Host.SendApplicationPause(false); Host.Frame(); return News();
 			case "screen": return Screen();
-			case "quit": Host.SendApplicationQuit(); return News();
+			case "quit":
+				if (!quitSent) { quitSent = true; Host.SendApplicationQuit(); }
+				return News();
 		}
 		return "unknown command: " + w[0] + "\n";
 	}
@@ -137,7 +141,7 @@ public class Driver
 			}
 			IEnumerable<string> buttons = inside.Select(o => o.GetComponent<UIButton>())
 				.Where(b => b != null && b.enabled && b.isEnabled).Select(b => b.name);
-			sb.AppendLine("  buttons: " + string.Join(" ", buttons));
+			if (buttons.Any()) sb.AppendLine("  buttons: " + string.Join(" ", buttons));
 		}
 		foreach (AndroidPopup p in AndroidPopup.open) sb.AppendLine("popup: " + Describe(p));
 		return sb.ToString() + News();
@@ -161,7 +165,13 @@ public class Driver
 		foreach (AndroidPopup p in AndroidPopup.open)
 			if (seenPopups.Add(p)) sb.AppendLine("popup: " + Describe(p));
 		for (; seenShown < AlleTro.Bridge.shown.Count; seenShown++) sb.AppendLine("phone: " + AlleTro.Bridge.shown[seenShown]);
-		if (Host.quitCalled) sb.AppendLine("the game has quit");
+		if (Host.quitCalled && !quitSent)
+		{
+			// The game called Application.Quit: the app closes (its behaviours get OnApplicationQuit).
+			quitSent = true;
+			Host.SendApplicationQuit();
+			sb.AppendLine("the game has quit");
+		}
 		return sb.ToString();
 	}
 }

@@ -88,6 +88,7 @@ public static partial class GameScene {
 		g.consumibleItemsMax = 9999;
 		g.scoreAddObs = 50f; g.scoreAddEnemy = 500f; g.scoreAddItem = 100f;
 		g.scoreAddRamp = 50f; g.scoreAddRampBus = 100f; g.scoreAddFall = 100f;
+		g.enemyRandom = new List<ControllerEnemyRandom>();
 		g.newEnemyOdds = 4f; g.enemyStayDuration = 1f; g.enemyStayTime = 60f;
 		g.missionSymbolMinTime = 15f;
 		g.billMinTime = 60f; g.billOdds = 5f;
@@ -102,8 +103,8 @@ public static partial class GameScene {
 			Step(r, "jump", "TutorialArrow", "Swipe up to jump"),
 			Step(r, "roll", "TutorialArrow", "Swipe down to roll"),
 			Step(r, "shield", "TutorialShield", "Tap the shield to use it"),
-			Step(r, "enemy", "TutorialArrow", "A police car! Keep out of its way"),
-			Step(r, "nitro", "TutorialArrow", "Take the nitro and sprint through the police")
+			Step(r, "enemy", "TutorialArrow", "A police car! Swipe into it to bump it"),
+			Step(r, "nitro", "TutorialArrow", "Take a nitro, then ram the police car")
 		};
 
 		GameObject sm = Child(r, "SoundManager", Vector3.zero);
@@ -179,7 +180,10 @@ public static partial class GameScene {
 	{
 		// The tutorial prompts show in the play panel (GameController broadcasts to it when an arrow moves).
 		foreach (GameController.TutorialStep step in gameController.tutorialSteps)
+		{
 			step.gui.transform.parent = guiController.panelPlay.transform;
+			step.gui.transform.localPosition = Vector3.zero;
+		}
 		shopCharacter.bridge = gameController.bridge;
 	}
 }
