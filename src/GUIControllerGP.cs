@@ -351,6 +351,8 @@ public class GUIControllerGP : MonoBehaviour
 		ShopCharacter shop = ShopCharacter.instance;
 		shop.StartAnimation();
 		shop.AnimatorRace(shop.GetSelectedPlayer(), 1f);
+		// The chaser starts behind the character (it catches up, then drops back).
+		shop.StartEnemyAnimation();
 		shop.ShowBuildingsBehind();
 		Missions.instance.ResetMissionAttributes();
 		highScoreAtStart = GameData.LoadHighScore();

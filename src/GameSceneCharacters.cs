@@ -6,7 +6,8 @@ public static partial class GameScene {
 	// ShopCharacter with its players, the chaser and the police cars.
 	static void BuildCharacters()
 	{
-		GameObject go = Child(root.transform, "Characters", Vector3.zero);
+		// Behind the start: a run's chaser starts at the chosen character's slot here (ShopCharacter.StartEnemyAnimation).
+		GameObject go = Child(root.transform, "Characters", new Vector3(0, 0, -6));
 		ShopCharacter shop = shopCharacter = go.AddComponent<ShopCharacter>();
 		shop.charactersWithBones = true;
 		shop.enemyWithBones = true;

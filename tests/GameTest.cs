@@ -45,10 +45,10 @@ public abstract class GameTest : IDisposable
 		return o == null ? null : o.GetComponent<UILabel>().text;
 	}
 
-	/// <summary>Whether the object NAME (a panel, a button, a label) is on screen.</summary>
+	/// <summary>Whether the GUI object NAME (a panel, a button, a label) is on screen.</summary>
 	protected static bool Visible(string name)
 	{
-		return Host.ActiveObjects().Any(g => g.name == name);
+		return Host.ActiveObjects().Any(g => g.name == name && g.GetComponentInParent<GUIControllerGP>() != null);
 	}
 
 	public void Dispose()
