@@ -103,8 +103,8 @@ public static partial class GameScene {
 			Step(r, "jump", "TutorialArrow", "Swipe up to jump"),
 			Step(r, "roll", "TutorialArrow", "Swipe down to roll"),
 			Step(r, "shield", "TutorialShield", "Tap the shield to use it"),
-			Step(r, "enemy", "TutorialArrow", "A police car! Swipe into it to bump it"),
-			Step(r, "nitro", "TutorialArrow", "Take a nitro, then ram the police car")
+			Step(r, "enemy", "TutorialArrow", "A police car on your right! Swipe into it to bump it"),
+			Step(r, "nitro", "TutorialArrow", "Take a nitro, then ram the police car on your left")
 		};
 
 		GameObject sm = Child(r, "SoundManager", Vector3.zero);
