@@ -13,7 +13,6 @@ namespace AlleTro
 
 		/// <summary>What the phone was asked to show, one line each.</summary>
 		public static List<string> shown = new List<string>();
-		static HashSet<string> purchased = new HashSet<string>();
 
 		// Billing
 		public static event Action<string, string, string, bool> OnTransactionComplete;
@@ -35,7 +34,6 @@ namespace AlleTro
 		public static void Reset()
 		{
 			shown.Clear();
-			purchased.Clear();
 			OnBillingConnected = null;
 			OnRetrieveProductFinished = null;
 			InterstitialAdDisplayListenerDelegate = null;
@@ -79,7 +77,7 @@ namespace AlleTro
 
 		public static bool IsProductPurchased(string productId)
 		{
-			return purchased.Contains(productId);
+			return false;
 		}
 
 		/// <summary>No store, so no price to give.</summary>
@@ -134,12 +132,6 @@ namespace AlleTro
 
 		/**************** Test-only: what the store, the ad network or Game Center would answer ****************/
 
-		public static void SetPurchased(string productId, bool isPurchased)
-		{
-			if (isPurchased) purchased.Add(productId);
-			else purchased.Remove(productId);
-		}
-
 		public static void RaiseTransactionComplete(string state, string productId, string error, bool isSuccess)
 		{
 			OnTransactionComplete?.Invoke(state, productId, error, isSuccess);
@@ -150,7 +142,6 @@ namespace AlleTro
 			OnProductConsumed?.Invoke(isSuccess, productId, error);
 		}
 
-		public static void RaiseRestoreComplete(bool isSuccess) { OnRestoreComplete?.Invoke(isSuccess); }
 		public static void RaiseGameCenterAuth(bool isSuccess) { OnGameCenterAuth?.Invoke(isSuccess); }
 		public static void RaiseScoreLoaded(bool isSuccess, int score) { OnScoreLoaded?.Invoke(isSuccess, score); }
 

@@ -15,10 +15,9 @@ public class UILabel : UIWidget
 
 public class UIBasicSprite : UIWidget
 {
-	public enum Flip { Nothing, Horizontally, Vertically, Both }
+	public enum Flip { Nothing, Horizontally }
 
 	public Flip flip = Flip.Nothing;
-	public float fillAmount = 1f;
 }
 
 public class UISprite : UIBasicSprite

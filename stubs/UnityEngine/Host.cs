@@ -30,8 +30,8 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); behaviours.Clear(); colliders.Clear(); bodies.Clear();
-			routines.Clear(); invokes.Clear(); destroys.Clear(); pendingStarts.Clear(); overlaps.Clear();
-			time = realtime = 0; Time.deltaTime = Time.unscaledDeltaTime = 0; Time.frameCount = 0; Time.timeScale = 1f;
+			routines.Clear(); invokes.Clear(); pendingStarts.Clear(); overlaps.Clear();
+			time = realtime = 0; Time.deltaTime = 0; frameCount = 0; Time.timeScale = 1f;
 			Input.Clear(); quitCalled = false;
 			platform = RuntimePlatform.Android; reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			AudioListener.volume = 1f; AudioListener.pause = false;
@@ -54,18 +54,17 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 
-		/// <summary>One frame: Starts, FixedUpdate + physics (timeScale above 0), triggers, Update, coroutines, Invokes, LateUpdate, end of frame, destroys.</summary>
+		/// <summary>One frame: Starts, physics (timeScale above 0), triggers, Update, coroutines, Invokes, LateUpdate, end of frame.</summary>
 		public static void Frame(float dt = 1f / 60f)
 		{
-			Time.unscaledDeltaTime = dt; realtime += dt;
+			realtime += dt;
 			Time.deltaTime = dt * Time.timeScale; time += Time.deltaTime;
-			Time.frameCount++;
+			frameCount++;
 			Input.NextFrame();
 			RunStarts();
 			MonoBehaviour[] all = behaviours.ToArray();
 			if (Time.timeScale > 0)
 			{
-				foreach (MonoBehaviour mb in all) if (mb.live && mb.started && Methods(mb).fixedUpdate != null) Call(mb, Methods(mb).fixedUpdate);
 				foreach (Rigidbody rb in bodies.ToArray()) if (!rb.destroyed && rb.gameObject.activeInHierarchy) rb.Step(Time.deltaTime);
 				Resume(0);
 			}
@@ -82,20 +81,17 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in all) if (mb.live && mb.started && Methods(mb).lateUpdate != null) Call(mb, Methods(mb).lateUpdate);
 			Resume(2);
 			routines.RemoveAll(c => c.done);
-			foreach (var d in destroys.ToArray())
-				if (d.at <= time) { destroys.Remove(d); DestroyNow(d.obj); }
 		}
 
 		// ---- engine state ----
 		internal static double time, realtime;
-		internal static int nextOrder;
+		internal static int nextOrder, frameCount;
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static List<Collider> colliders = new List<Collider>();
 		internal static List<Rigidbody> bodies = new List<Rigidbody>();
 		internal static List<Coroutine> routines = new List<Coroutine>();
 		internal static List<(MonoBehaviour mb, string name, double at)> invokes = new List<(MonoBehaviour, string, double)>();
-		internal static List<(Object obj, double at)> destroys = new List<(Object, double)>();
 		static List<MonoBehaviour> pendingStarts = new List<MonoBehaviour>();
 		static HashSet<(Collider, Collider)> overlaps = new HashSet<(Collider, Collider)>();
 
@@ -109,7 +105,7 @@ namespace UnityEngine
 		// ---- reflection (cached per type) ----
 		internal sealed class Lifecycle
 		{
-			public MethodInfo awake, onEnable, start, update, lateUpdate, fixedUpdate, onDisable, trigger, pause, quit, onDestroy;
+			public MethodInfo awake, onEnable, start, update, lateUpdate, onDisable, trigger, pause, quit;
 		}
 		static Dictionary<Type, Lifecycle> lifecycles = new Dictionary<Type, Lifecycle>();
 		static Dictionary<(Type, string), MethodInfo> named = new Dictionary<(Type, string), MethodInfo>();
@@ -132,9 +128,9 @@ namespace UnityEngine
 			l = new Lifecycle
 			{
 				awake = FindMethod(t, "Awake"), onEnable = FindMethod(t, "OnEnable"), start = FindMethod(t, "Start"),
-				update = FindMethod(t, "Update"), lateUpdate = FindMethod(t, "LateUpdate"), fixedUpdate = FindMethod(t, "FixedUpdate"),
+				update = FindMethod(t, "Update"), lateUpdate = FindMethod(t, "LateUpdate"),
 				onDisable = FindMethod(t, "OnDisable"), trigger = FindMethod(t, "OnTriggerEnter"), pause = FindMethod(t, "OnApplicationPause"),
-				quit = FindMethod(t, "OnApplicationQuit"), onDestroy = FindMethod(t, "OnDestroy")
+				quit = FindMethod(t, "OnApplicationQuit")
 			};
 			lifecycles[t] = l;
 			return l;
@@ -146,19 +142,15 @@ namespace UnityEngine
 			catch (Exception e) { Console.Error.WriteLine("Exception in " + mb.GetType().Name + "." + m.Name + ": " + (e is TargetInvocationException ? e.InnerException : e)); }
 			return null;
 		}
-		/// <summary>SendMessage/BroadcastMessage: calls the method by name on each behaviour that has it.</summary>
-		internal static bool CallByName(IEnumerable<Component> list, string name, object arg)
+		/// <summary>BroadcastMessage: calls the method by name on each behaviour that has it.</summary>
+		internal static void CallByName(IEnumerable<Component> list, string name, object arg)
 		{
-			bool found = false;
 			foreach (Component c in new List<Component>(list))
 			{
 				if (!(c is MonoBehaviour mb) || mb.destroyed) continue;
 				MethodInfo m = FindMethod(mb.GetType(), name);
-				if (m == null) continue;
-				found = true;
-				Call(mb, m, arg);
+				if (m != null) Call(mb, m, arg);
 			}
-			return found;
 		}
 
 		// ---- activation ----
@@ -226,36 +218,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void DestroyNow(Object o)
-		{
-			if (o == null || o.destroyed) return;
-			if (o is GameObject go)
-			{
-				if (go.active && go.activeInHierarchy) go.SetActive(false);
-				var l = new List<GameObject>();
-				Subtree(go.transform, l);
-				foreach (GameObject g in l) foreach (Component c in g.components.ToArray()) DestroyNow(c);
-				foreach (GameObject g in l) { g.destroyed = true; objects.Remove(g); }
-				if (go.transform.parentT != null) go.transform.parentT.children.Remove(go.transform);
-				go.transform.parentT = null;
-				return;
-			}
-			var comp = (Component)o;
-			if (comp is MonoBehaviour mb)
-			{
-				StopRoutines(mb);
-				invokes.RemoveAll(i => i.mb == mb);
-				if (mb.live) { mb.live = false; var m = Methods(mb).onDisable; if (m != null) Call(mb, m); }
-				if (mb.awake && Methods(mb).onDestroy != null) Call(mb, Methods(mb).onDestroy);
-				behaviours.Remove(mb);
-			}
-			else if (comp is Collider col) colliders.Remove(col);
-			else if (comp is Rigidbody rb) bodies.Remove(rb);
-			comp.destroyed = true;
-			if (!(comp is Transform)) comp.gameObject.components.Remove(comp);
-		}
-		static void Subtree(Transform t, List<GameObject> l) { l.Add(t.gameObject); foreach (Transform c in t.children) Subtree(c, l); }
-
 		// ---- coroutines ----
 		internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator e, string name)
 		{
@@ -265,7 +227,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = mb, name = name, root = e };
+			var c = new Coroutine { owner = mb, name = name };
 			c.stack.Push(e);
 			routines.Add(c);
 			Step(c);
@@ -286,14 +248,13 @@ namespace UnityEngine
 				if (!moved) { c.stack.Pop(); if (c.stack.Count == 0) c.done = true; continue; }
 				object y = top.Current;
 				if (y is IEnumerator inner) { c.stack.Push(inner); continue; }
-				if (y is Coroutine k && (k.done || k == c)) continue;
-				c.wait = y; c.frame = Time.frameCount;
+				c.wait = y; c.frame = frameCount;
 				if (y is WaitForSeconds w) c.until = time + w.seconds;
 				else if (y is WaitForSecondsRealtime r) c.until = realtime + r.seconds;
 				return;
 			}
 		}
-		/// <summary>Phase 0: after physics (WaitForFixedUpdate); 1: after Update (frames, seconds, other routines); 2: end of frame.</summary>
+		/// <summary>Phase 0: after physics (WaitForFixedUpdate); 1: after Update (frames, seconds); 2: end of frame.</summary>
 		static void Resume(int phase)
 		{
 			foreach (Coroutine c in routines.ToArray())
@@ -301,13 +262,12 @@ namespace UnityEngine
 				if (c.done) continue;
 				if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { c.done = true; continue; }
 				object w = c.wait;
-				bool later = Time.frameCount > c.frame, ready;
+				bool later = frameCount > c.frame, ready;
 				if (w is WaitForFixedUpdate) ready = phase == 0 && later;
 				else if (w is WaitForEndOfFrame) ready = phase == 2;
 				else if (phase != 1) ready = false;
 				else if (w is WaitForSeconds) ready = later && time >= c.until;
 				else if (w is WaitForSecondsRealtime) ready = later && realtime >= c.until;
-				else if (w is Coroutine k) ready = k.done;
 				else ready = later;
 				if (ready) Step(c);
 			}

@@ -16,20 +16,9 @@ namespace UnityEngine
 		internal bool destroyed;
 		public virtual string name { get { return _name; } set { _name = value; } }
 		public override string ToString() => name + " (" + GetType().Name + ")";
-
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { if (obj != null) Host.destroys.Add((obj, Host.time + t)); }
-		public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object obj) { }
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			foreach (T t in Host.Active<T>()) return t;
-			return null;
-		}
-		public static T[] FindObjectsOfType<T>() where T : Object { return new List<T>(Host.Active<T>()).ToArray(); }
 	}
 
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum SendMessageOptions { DontRequireReceiver = 1 }
 
 	public sealed class GameObject : Object
 	{
@@ -37,7 +26,6 @@ namespace UnityEngine
 		internal bool active = true;
 		public string tag = "Untagged";
 		public Transform transform { get; }
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -57,7 +45,6 @@ namespace UnityEngine
 			active = value;
 			Host.ActiveChanged(this, was);
 		}
-		public bool CompareTag(string t) => tag == t;
 
 		void Attach(Component c)
 		{
@@ -82,7 +69,6 @@ namespace UnityEngine
 			foreach (Component c in components) if (c is T t) return t;
 			return default(T);
 		}
-		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			var l = new List<T>();
@@ -114,12 +100,9 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		public void BroadcastMessage(string methodName, SendMessageOptions options)
 		{
-			var l = GetComponentsInChildren<MonoBehaviour>();
-			if (!Host.CallByName(l, methodName, parameter) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+			Host.CallByName(GetComponentsInChildren<MonoBehaviour>(), methodName, null);
 		}
 	}
 
@@ -130,19 +113,14 @@ namespace UnityEngine
 		public Transform transform => gameObject.transform;
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-		public bool CompareTag(string t) => gameObject.tag == t;
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>(false);
-		public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>(false);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.BroadcastMessage(methodName, parameter, options); }
 		// The engine's old shortcuts.
 		public AudioSource audio => GetComponent<AudioSource>();
 		public Collider collider => GetComponent<Collider>();
-		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 	}
 
 	public class Behaviour : Component
@@ -153,7 +131,6 @@ namespace UnityEngine
 			get { return _enabled; }
 			set { if (_enabled == value) return; _enabled = value; if (this is MonoBehaviour mb) Host.EnabledChanged(mb); }
 		}
-		public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy;
 	}
 
 	/// <summary>Base of every script. The loop (Host) calls its lifecycle methods by name.</summary>
@@ -172,22 +149,12 @@ namespace UnityEngine
 			return Host.StartRoutine(this, e, methodName);
 		}
 		public void StopCoroutine(string methodName) { foreach (var c in Host.routines) if (c.owner == this && c.name == methodName) c.done = true; }
-		public void StopCoroutine(IEnumerator routine) { foreach (var c in Host.routines) if (c.owner == this && c.root == routine) c.done = true; }
-		public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.done = true; }
 		public void StopAllCoroutines() { Host.StopRoutines(this); }
 		public void Invoke(string methodName, float time) { Host.invokes.Add((this, methodName, Host.time + time)); }
-		public void CancelInvoke() { Host.invokes.RemoveAll(i => i.mb == this); }
-		public void CancelInvoke(string methodName) { Host.invokes.RemoveAll(i => i.mb == this && i.name == methodName); }
-		public bool IsInvoking(string methodName) => Host.invokes.Exists(i => i.mb == this && i.name == methodName);
 		public static void print(object message) { Debug.Log(message); }
 	}
 
-	public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+	public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 	public class HideInInspector : Attribute { }
-	public class SerializeField : Attribute { }
-	public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
 	public class ExecuteInEditMode : Attribute { }
-	public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the engine (Unity): part of the plain stand-in written for this project from the game's callers.
-// Time, Application, Screen, Input, PlayerPrefs, Debug, Shader and the yield instructions.
+// Time, Application, Input, PlayerPrefs, Debug, Shader and the yield instructions.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,14 +13,11 @@ namespace UnityEngine
 	{
 		public static float time => (float)Host.time;
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float realtimeSinceStartup => (float)Host.realtime;
-		public static int frameCount { get; internal set; }
 		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
@@ -31,13 +28,7 @@ namespace UnityEngine
 		public static void Quit() { Host.quitCalled = true; }
 	}
 
-	public static class Screen
-	{
-		public static int width => 1280;
-		public static int height => 720;
-	}
-
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319, Mouse0 = 323 }
+	public enum KeyCode { Escape = 27 }
 
 	/// <summary>State comes from Host.SetMouse / Host.SetKey and takes effect at the next frame.</summary>
 	public static class Input
@@ -56,11 +47,8 @@ namespace UnityEngine
 			mouseNext = mouseNow = mouseBefore = false; mouseNextPos = Vector3.zero; mousePosition = Vector3.zero;
 			keysNext.Clear(); keysNow.Clear(); keysBefore.Clear();
 		}
-		public static bool GetMouseButton(int button) => button == 0 && mouseNow;
 		public static bool GetMouseButtonDown(int button) => button == 0 && mouseNow && !mouseBefore;
 		public static bool GetMouseButtonUp(int button) => button == 0 && !mouseNow && mouseBefore;
-		public static bool GetKey(KeyCode key) => keysNow.Contains(key);
-		public static bool GetKeyDown(KeyCode key) => keysNow.Contains(key) && !keysBefore.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => !keysNow.Contains(key) && keysBefore.Contains(key);
 	}
 
@@ -74,9 +62,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { values[key] = value; }
 		public static void SetFloat(string key, float value) { values[key] = value; }
 		public static void SetString(string key, string value) { values[key] = value ?? ""; }
-		public static bool HasKey(string key) => values.ContainsKey(key);
-		public static void DeleteKey(string key) { values.Remove(key); }
-		public static void DeleteAll() { values.Clear(); }
 		public static void Save()
 		{
 			if (Host.prefsFile == null) return;
@@ -115,45 +100,30 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Log is silent; warnings and errors go to standard error.</summary>
+	/// <summary>Log is silent; errors go to standard error.</summary>
 	public static class Debug
 	{
 		public static void Log(object message) { }
-		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
 	}
 
+	/// <summary>Nothing is drawn: the shader values go nowhere.</summary>
 	public class Shader : Object
 	{
-		public static Dictionary<string, object> globals = new Dictionary<string, object>();
-		public static void SetGlobalFloat(string name, float value) { globals[name] = value; }
-		public static void SetGlobalVector(string name, Vector4 value) { globals[name] = value; }
-		public static void SetGlobalColor(string name, Color value) { globals[name] = value; }
+		public static void SetGlobalFloat(string name, float value) { }
+		public static void SetGlobalVector(string name, Vector4 value) { }
 	}
 
-	public class YieldInstruction { }
-	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-	public sealed class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float time) { seconds = time; } }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-	/// <summary>Checked once a frame; as an IEnumerator it is run as a nested routine.</summary>
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction { Func<bool> p; public WaitUntil(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => !p(); }
-	public sealed class WaitWhile : CustomYieldInstruction { Func<bool> p; public WaitWhile(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => p(); }
+	public sealed class WaitForSeconds { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+	public sealed class WaitForSecondsRealtime { internal float seconds; public WaitForSecondsRealtime(float time) { seconds = time; } }
+	public sealed class WaitForFixedUpdate { }
+	public sealed class WaitForEndOfFrame { }
 
 	/// <summary>A running routine of one MonoBehaviour: a stack of nested enumerators and what it waits for.</summary>
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal string name;
-		internal IEnumerator root;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
 		internal double until;
