@@ -17,6 +17,8 @@ public class Driver
 	static readonly HashSet<AndroidPopup> seenPopups = new HashSet<AndroidPopup>();
 	static int seenShown;
 	static bool quitSent;
+	// The app is put away: the phone runs none of its frames until it comes back.
+	static bool away;
 
 	/// <summary>Launches the game (a fresh engine, the saved data of prefsFile, default "game.prefs" here) and runs
 	/// frames until the track has loaded.</summary>
@@ -28,6 +30,7 @@ public class Driver
 		seenPopups.Clear();
 		seenShown = 0;
 		quitSent = false;
+		away = false;
 		Host.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), platform, true);
 		Host.prefsFile = prefsFile ?? Path.Combine(Directory.GetCurrentDirectory(), "game.prefs");
 		if (seed.HasValue) Host.Seed(seed.Value);
@@ -52,8 +55,8 @@ public class Driver
 				if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out s)) return "wait SECONDS\n";
 				return Wait(s);
 			case "answer": return Answer(arg);
-			case "background": Host.SendApplicationPause(true); return News();
-			case "foreground": Host.SendApplicationPause(false); Host.Frame(); return News();
+			case "background": away = true; Host.SendApplicationPause(true); return News();
+			case "foreground": away = false; Host.SendApplicationPause(false); Host.Frame(); return News();
 			case "screen": return Screen();
 			case "quit":
 				if (!quitSent) { quitSent = true; Host.SendApplicationQuit(); }
@@ -110,7 +113,7 @@ public class Driver
 
 	public static string Wait(float seconds)
 	{
-		Host.Run(seconds);
+		if (!away) Host.Run(seconds);
 		return News();
 	}
 
@@ -138,6 +141,8 @@ public class Driver
 			{
 				UILabel l = o.GetComponent<UILabel>();
 				if (l != null && l.enabled) sb.AppendLine("  " + o.name + ": " + l.text.Replace("\n", " "));
+				UISprite s = o.GetComponent<UISprite>();
+				if (s != null && s.enabled) sb.AppendLine("  " + o.name + ": sprite " + s.spriteName + (s.flip == UIBasicSprite.Flip.Horizontally ? ", mirrored" : ""));
 			}
 			IEnumerable<string> buttons = inside.Select(o => o.GetComponent<UIButton>())
 				.Where(b => b != null && b.enabled && b.isEnabled).Select(b => b.name);

@@ -536,7 +536,7 @@ public class GUIControllerGP : MonoBehaviour
 		UISprite icon = O("RewardIcon").GetComponent<UISprite>();
 		icon.spriteName = d.GetRewardIcon();
 		icon.atlas = d.GetRewardAtlas();
-		Text("RewardAmount", d.GetRewardIcon() + " x" + d.GetRewardAmount());
+		Text("RewardAmount", "x" + d.GetRewardAmount());
 		Text("TimeLeft", d.GetTimeLeftStr());
 		bool claim = d.IsDailyMissionDone() && !d.IsDailyMissionRewardDone();
 		Text("DailyMissionState", claim ? "done: claim the reward" : d.IsDailyMissionRewardDone() ? "reward collected" : "find the four symbols in runs");

@@ -98,13 +98,14 @@ public static partial class GameScene {
 
 		// The tutorial prompts (an arrow sprite with its text); Wire puts them in the play panel.
 		g.tutorialSteps = new GameController.TutorialStep[] {
-			Step(r, "left", "TutorialArrow", "Swipe left to change lane"),
-			Step(r, "right", "TutorialArrow", "Swipe right to change lane"),
-			Step(r, "jump", "TutorialArrow", "Swipe up to jump"),
-			Step(r, "roll", "TutorialArrow", "Swipe down to roll"),
+			Step(r, "left", "ArrowLeft", "Swipe left to change lane"),
+			Step(r, "right", "ArrowRight", "Swipe right to change lane"),
+			Step(r, "jump", "ArrowUp", "Swipe up to jump"),
+			Step(r, "roll", "ArrowDown", "Swipe down to roll"),
 			Step(r, "shield", "TutorialShield", "Tap the shield to use it"),
-			Step(r, "enemy", "TutorialArrow", "A police car on your right! Swipe into it to bump it"),
-			Step(r, "nitro", "TutorialArrow", "Take a nitro, then ram the police car on your left")
+			// GameController mirrors these arrows when the police car is on the left.
+			Step(r, "enemy", "ArrowRight", "A police car! Swipe into it to bump it"),
+			Step(r, "nitro", "ArrowRight", "Take a nitro, then ram the police car")
 		};
 
 		GameObject sm = Child(r, "SoundManager", Vector3.zero);

@@ -61,7 +61,8 @@ public static partial class GameScene {
 
 		// The police cars, parked out of play until GameController enables them; each also is an obstacle (Item).
 		GameObject police = Child(root.transform, "PoliceCars", Vector3.zero);
-		patternSystem.amountEnemyRandom = 3;
+		// One at the start and one more after each of GameController.moreEnemiesTimeMin's race times.
+		patternSystem.amountEnemyRandom = 4;
 		for (int i = 1; i <= patternSystem.amountEnemyRandom; i++) {
 			ControllerEnemyRandom car = CharacterParts.Body<ControllerEnemyRandom>(police.transform, "PoliceCar" + i, new Vector3(1.4f, 1.4f, 3.4f));
 			car.randomMoves = true;

@@ -244,15 +244,12 @@ public class NewClassRuleTests : GameTest
 	/************ GUIControllerGP ************/
 
 	[Fact]
-	public void PuttingTheAppAwayDropsTheResumeCountdown_ComingBackStartsAFreshOne()
+	public void PuttingTheAppAwayMidCountdown_ComingBackStartsAFreshOne()
 	{
 		StartRun();
 		Do("tap GPPause", "tap GPResume", "wait 1.1");
 		Assert.Equal("2", Label("Countdown"));
-		Do("background", "wait 0.1");
-		Assert.False(Visible("Resume"));
-		Assert.True(Visible("Suspended") && GA.pause);
-		Do("foreground");
+		Do("background", "wait 5", "foreground");
 		Assert.Equal("3", Label("Countdown"));
 		Do("wait 2.5");
 		Assert.True(GA.pause);

@@ -309,6 +309,30 @@ public class RuleTests : GameTest
 		Assert.Equal(5, GameData.LoadPlayerAchievements());
 	}
 
+	// One police car may run from the start and one more after each race time that moreEnemiesTimeMin/Max draw:
+	// the scene holds a car for each, and the run goes on once all of them are in.
+	[Fact]
+	public void APoliceCarMoreAfterEachRaceTime()
+	{
+		Saved(NoFirstPlay);
+		Launch();
+		GameController gc = GameController.instace;
+		gc.moreEnemiesTimeMin = gc.moreEnemiesTimeMax = new[] { 3f, 4f, 5f };
+		Play(0.1f);
+		gc.newEnemyOdds = 100;
+		gc.GetPlayerController().Impulse();
+		var ran = new HashSet<ControllerEnemyRandom>();
+		for (int n = 0; n < 70; n++)
+		{
+			Do("wait 0.1");
+			ran.UnionWith(gc.GetEnemyRandomController().Where(c => c.IsRunning()));
+		}
+		Assert.Equal(4, ran.Count);
+		float distance = GameAttribute.gameAttribute.distance;
+		Do("wait 0.5");
+		Assert.True(GameAttribute.gameAttribute.distance > distance);
+	}
+
 	// Police cars enter on the right until the tutorial's "enemy" step is done, then on the left; after the
 	// tutorial, on any of the three lanes; a car with another stopped just ahead moves to a free lane.
 	// (The tutorial's order itself: Job15.)

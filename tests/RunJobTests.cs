@@ -216,12 +216,12 @@ public class RunJobTests : GameTest
 		Do("wait 0.5");
 		Assert.True(Num("RunScore") > score);
 
-		Do("background", "wait 1");
-		Assert.True(Visible("Suspended"));
+		// Put away (no frames run meanwhile), the run is suspended; back, a countdown resumes it.
 		score = Num("RunScore");
-		Do("wait 1");
-		Assert.Equal(score, Num("RunScore"));
+		Do("background", "wait 1");
+		Assert.True(GA.suspended && GA.pause);
 		Do("foreground");
+		Assert.Equal(score, Num("RunScore"));
 		Assert.False(Visible("Suspended"));
 		Assert.True(Visible("Resume"));
 		Do("wait 3.5");
