@@ -53,9 +53,7 @@ public class GUIControllerGP : MonoBehaviour
 	{
 		language.text = I2.Loc.LocalizationManager.CurrentLanguage;
 		UpdateSoundBtt();
-		SetTotalCoins(GameData.LoadCoin());
-		SetTotalBills(GameData.LoadBill());
-		SetHighScore(GameData.LoadHighScore());
+		ShowSavedTotals();
 		// A social button stays hidden once its page was visited with its reward.
 		if (GameData.LoadFacebookButton()) Show("FacebookButton", false);
 		if (GameData.LoadTwitterButton()) Show("TwitterButton", false);
@@ -304,6 +302,13 @@ public class GUIControllerGP : MonoBehaviour
 	public void SetShieldAmount(int amount) { Text("ShieldOwned", amount); Text("ShieldAmount", amount); }
 	public void SetFullMultiplyAmount(int amount) { Text("FullMultiplyOwned", amount); Text("FullMultiplyAmount", amount); }
 
+	void ShowSavedTotals()
+	{
+		SetTotalCoins(GameData.LoadCoin());
+		SetTotalBills(GameData.LoadBill());
+		SetHighScore(GameData.LoadHighScore());
+	}
+
 	public void SetTotalCoins(int coins) { Text("TotalCoins", coins); }
 	public void SetTotalBills(int bills) { Text("TotalBills", bills); }
 	public void SetHighScore(int score) { Text("HighScore", score); }
@@ -482,9 +487,7 @@ public class GUIControllerGP : MonoBehaviour
 		Text("FinalBills", ga.bill);
 		Text("BestScore", GameData.LoadHighScore());
 		Show("NewRecord", (int)ga.distance > highScoreAtStart);
-		SetTotalCoins(GameData.LoadCoin());
-		SetTotalBills(GameData.LoadBill());
-		SetHighScore(GameData.LoadHighScore());
+		ShowSavedTotals();
 		ShopCharacter.instance.ShowCarOnScore();
 		SoundManager.instance.PlayScore();
 		Show("Score", true);
@@ -498,9 +501,7 @@ public class GUIControllerGP : MonoBehaviour
 		SoundManager.instance.StopScore();
 		ShopCharacter.instance.EndAnimation();
 		ShopCharacter.instance.Init();
-		SetTotalCoins(GameData.LoadCoin());
-		SetTotalBills(GameData.LoadBill());
-		SetHighScore(GameData.LoadHighScore());
+		ShowSavedTotals();
 		UpdateDailyMissionRewardAlert();
 	}
 

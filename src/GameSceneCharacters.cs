@@ -80,10 +80,7 @@ public static partial class GameScene {
 		public static T Body<T>(Transform parent, string name, Vector3 size) where T : Controller
 		{
 			GameObject go = Child(parent, name, Vector3.zero);
-			BoxCollider box = go.AddComponent<BoxCollider>();
-			box.isTrigger = true;
-			box.size = size;
-			box.center = new Vector3(0, size.y / 2, 0);
+			Trigger(go, size, size.y / 2);
 			go.AddComponent<Rigidbody>().isKinematic = true;
 			Sound(go, name + "Engine").volume = 0.6f;
 			T c = go.AddComponent<T>();

@@ -115,11 +115,6 @@ public static partial class GameScene {
 		g.noAdsBuyCoins = made["CoinsAndBills/NoAdsBuyCoins"].GetComponent<UILabel>();
 		g.coinsx2Shop = made["Shop/Coinsx2Shop"].GetComponent<UILabel>();
 		g.coinsx2BuyCoins = made["CoinsAndBills/Coinsx2BuyCoins"].GetComponent<UILabel>();
-		g.replayWithShop = false;
-		g.noMusicyesSound = false;
-		g.goTime = 1.5f;
-		g.noticeTime = 2f;
-		g.boxScreenTime = 3f;
 		g.crossPromotionUp = new[] { "Street Racer", "com.example.streetracer" };
 		g.crossPromotionDown = new[] { "Sky Runner", "com.example.skyrunner" };
 

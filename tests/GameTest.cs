@@ -25,6 +25,12 @@ public abstract class GameTest : IDisposable
 		PlayerPrefs.Save();
 	}
 
+	/// <summary>Saved data of a player past the first play and the tutorial, plus the test's own.</summary>
+	protected void Played(Action more = null)
+	{
+		Saved(() => { GameData.SaveFirstPlay(false); GameData.SaveTutorial(false); more?.Invoke(); });
+	}
+
 	protected string Launch(int seed = 1, string platform = "Android")
 	{
 		return Driver.Start(platform, prefs, seed);

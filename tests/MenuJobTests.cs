@@ -14,12 +14,6 @@ public class MenuJobTests : GameTest
 		return AndroidPopup.open.Count == 0 ? null : AndroidPopup.open[^1].title + " | " + AndroidPopup.open[^1].message;
 	}
 
-	// Saved data of a player past the first play and the tutorial, plus the test's own.
-	void Played(Action more)
-	{
-		Saved(() => { GameData.SaveFirstPlay(false); GameData.SaveTutorial(false); more(); });
-	}
-
 	[Fact]
 	public void Job01_LaunchShowsSavedStateMusicDueRewardAndNews()
 	{
@@ -160,7 +154,7 @@ public class MenuJobTests : GameTest
 	[Fact]
 	public void Job06_FreeCoinsAndStoreProductsAnswerUnpaid()
 	{
-		Played(() => { });
+		Played();
 		Launch();
 		Do("tap MMNext", "tap MMFreeCoins");
 		Assert.Equal("No video | There is no video available right now. Try again later.", Popup());
@@ -234,7 +228,7 @@ public class MenuJobTests : GameTest
 	[Fact]
 	public void Job19_SoundAndLanguageAreSwitchedAndKept()
 	{
-		Played(() => { });
+		Played();
 		Launch();
 		Do("tap MMChangeLanguage", "tap MMSound");
 		Assert.Equal("Spanish", Label("Language"));
@@ -257,7 +251,7 @@ public class MenuJobTests : GameTest
 	[Fact]
 	public void Job20_OptionsCrossPromotionAndSocialButtons()
 	{
-		Played(() => { });
+		Played();
 		Launch();
 		Do("tap OpenOptions", "tap OMLeaderboard");
 		Assert.Equal("Sign in | Sign in to see the leaderboard?", Popup());
@@ -284,7 +278,7 @@ public class MenuJobTests : GameTest
 	[Fact]
 	public void Job21_BackKeyAsksToQuit()
 	{
-		Played(() => { });
+		Played();
 		Launch();
 		Do("key escape");
 		Assert.Equal("Quit | Do you want to quit the game?", Popup());

@@ -21,7 +21,7 @@ public class NewClassRuleTests : GameTest
 	// returns during the start countdown (the run paused), else after it.
 	void StartRun(Action saved = null, bool go = true)
 	{
-		Saved(() => { GameData.SaveFirstPlay(false); GameData.SaveTutorial(false); saved?.Invoke(); });
+		Played(saved);
 		Launch();
 		PS.amountEnemyRandom = 0;
 		Do("tap MMNext", "tap MMPlay");

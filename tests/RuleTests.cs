@@ -8,12 +8,6 @@ using Xunit;
 /// <summary>The rules the jobs rest on (first commit's classes), called on the launched scene's singletons.</summary>
 public class RuleTests : GameTest
 {
-	static void NoFirstPlay()
-	{
-		GameData.SaveFirstPlay(false);
-		GameData.SaveTutorial(false);
-	}
-
 	// From the initial screen through the shop into a run, past the countdown.
 	static void Play(float after = 0.5f)
 	{
@@ -122,9 +116,8 @@ public class RuleTests : GameTest
 	[InlineData(49, 2, false, 0, 0)]  // missed: back to the first
 	public void DailyRewardDueAfter24hMissedAfter48h(int hoursAgo, int saved, bool due, int next, int bills)
 	{
-		Saved(() =>
+		Played(() =>
 		{
-			NoFirstPlay();
 			GameData.SaveNumReward(saved);
 			PlayerPrefs.SetString("DailyRewardTime", "" + DateTime.UtcNow.AddHours(-hoursAgo).Ticks);
 		});
@@ -147,9 +140,8 @@ public class RuleTests : GameTest
 	[Fact]
 	public void MissionGroupsOfThreeAndTheMultiplier()
 	{
-		Saved(() =>
+		Played(() =>
 		{
-			NoFirstPlay();
 			for (int i = 0; i < 3; i++) GameData.SaveMissionDone(i, true);
 			GameData.SaveNitroLevel(1, 0);
 			GameData.SaveMagnetLevel(1, 0);
@@ -188,7 +180,7 @@ public class RuleTests : GameTest
 	[Fact]
 	public void UpgradeToTheTopLevelPaidInBills()
 	{
-		Saved(() => { NoFirstPlay(); GameData.SaveBill(25); GameData.SaveNitroLevel(3, 0); });
+		Played(() => { GameData.SaveBill(25); GameData.SaveNitroLevel(3, 0); });
 		Launch();
 		Do("tap MMNext");
 		Assert.Equal("3/4", Label("NitroLevel"));
@@ -206,7 +198,7 @@ public class RuleTests : GameTest
 	[Fact]
 	public void BoxBandsAndTheCapOnOwnedItems()
 	{
-		Saved(() => { NoFirstPlay(); GameData.SaveCoin(1000); GameData.SaveImpulses(3); GameData.SaveShields(3); GameData.SaveFullMultiplys(3); });
+		Played(() => { GameData.SaveCoin(1000); GameData.SaveImpulses(3); GameData.SaveShields(3); GameData.SaveFullMultiplys(3); });
 		Launch(7);
 		ShopCharacter shop = ShopCharacter.instance;
 		GameController.instace.consumibleItemsMax = 3;
@@ -238,7 +230,7 @@ public class RuleTests : GameTest
 	[InlineData(new[] { 100, 200, 300 }, false)]
 	public void PackOfferOnlyWhenAPackCoversThePrice(int[] packs, bool offered)
 	{
-		Saved(() => { NoFirstPlay(); GameData.SaveCoin(1500); });
+		Played(() => { GameData.SaveCoin(1500); });
 		Launch();
 		ShopCharacter.instance.buyCoinsAmount = packs;
 		Do("swipe right");
@@ -257,7 +249,7 @@ public class RuleTests : GameTest
 	[InlineData(10, 5, 4)]
 	public void SaveMeCostPaidFromSavedThenRunBills(int saved, int savedAfter, int runAfter)
 	{
-		Saved(() => { NoFirstPlay(); GameData.SaveBill(saved); GameData.SaveUsedSaveMe(true); });
+		Played(() => { GameData.SaveBill(saved); GameData.SaveUsedSaveMe(true); });
 		Launch();
 		Play();
 		GameAttribute ga = GameAttribute.gameAttribute;
@@ -279,7 +271,7 @@ public class RuleTests : GameTest
 	[Fact]
 	public void SpeedRiseCapAndAchievementIndex()
 	{
-		Saved(() => { NoFirstPlay(); GameData.SavePlayerAchievements(1); GameData.SavePlayerConnected(true); });
+		Played(() => { GameData.SavePlayerAchievements(1); GameData.SavePlayerConnected(true); });
 		Launch();
 		GameController gc = GameController.instace;
 		gc.newEnemyOdds = 0;
@@ -314,7 +306,7 @@ public class RuleTests : GameTest
 	[Fact]
 	public void APoliceCarMoreAfterEachRaceTime()
 	{
-		Saved(NoFirstPlay);
+		Played();
 		Launch();
 		GameController gc = GameController.instace;
 		gc.moreEnemiesTimeMin = gc.moreEnemiesTimeMax = new[] { 3f, 4f, 5f };

@@ -20,7 +20,7 @@ public class RunJobTests : GameTest
 	// and waits out the countdown.
 	void Play(int seed = 1, Action saved = null)
 	{
-		Saved(() => { GameData.SaveTutorial(false); GameData.SaveFirstPlay(false); saved?.Invoke(); });
+		Played(saved);
 		Launch(seed);
 		Do("tap MMNext", "tap MMPlay", "wait 3.1");
 	}
@@ -47,7 +47,7 @@ public class RunJobTests : GameTest
 	[Fact]
 	public void Job07_RunCountsDownThenRunsOnStreamedTrackWithHud()
 	{
-		Saved(() => { GameData.SaveTutorial(false); GameData.SaveFirstPlay(false); GameData.SaveImpulses(1); });
+		Played(() => GameData.SaveImpulses(1));
 		Launch();
 		Do("tap MMNext");
 		Assert.True(Visible("Shop"));
