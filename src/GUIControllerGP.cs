@@ -102,21 +102,27 @@ public class GUIControllerGP : MonoBehaviour
 			Controller player = GameController.instace.GetPlayerController();
 			if (player != null)
 			{
-				B("GPUseImpulse").isEnabled = !player.IsImpulseActive();
-				B("GPUseShield").isEnabled = !player.IsShieldActive();
-				B("GPUseFullMultiply").isEnabled = !player.IsFullMultiplyActive();
+				GetButton("GPUseImpulse").isEnabled = !player.IsImpulseActive();
+				GetButton("GPUseShield").isEnabled = !player.IsShieldActive();
+				GetButton("GPUseFullMultiply").isEnabled = !player.IsFullMultiplyActive();
 			}
 		}
 		Show("Suspended", ga.suspended);
 		if (ga.suspended) PauseButtons(false);
 		if (Shown("SaveMe"))
 		{
-			int cost = GameController.instace.GetSaveMeCost();
-			Text("SaveMeCost", cost == 0 ? "free" : cost + " bills");
-			Text("SaveMeBills", GameData.LoadBill() + ga.bill);
-			Text("SaveMeCountdown", Mathf.Max(0, Mathf.CeilToInt(GameController.instace.GetWaitTimeSaveMe() - Time.time)));
+			UpdateSaveMeLabels();
 		}
 		if (Shown("DailyMission")) Text("TimeLeft", DailyMission.instance.GetTimeLeftStr());
+	}
+
+	// The save-me offer's cost, the bills the player has, and the seconds left to take it.
+	void UpdateSaveMeLabels()
+	{
+		int cost = GameController.instace.GetSaveMeCost();
+		Text("SaveMeCost", cost == 0 ? "free" : cost + " bills");
+		Text("SaveMeBills", GameData.LoadBill() + GameAttribute.gameAttribute.bill);
+		Text("SaveMeCountdown", Mathf.Max(0, Mathf.CeilToInt(GameController.instace.GetWaitTimeSaveMe() - Time.time)));
 	}
 
 	/**************** Screens ****************/
@@ -150,12 +156,35 @@ public class GUIControllerGP : MonoBehaviour
 		goAnim.SetActive(false);
 	}
 
-	public bool IsInitialScreen() { return Shown("InitialScreen"); }
-	public bool IsShopScreen() { return Shown("Shop"); }
-	public bool IsSaveMeScreen() { return Shown("SaveMe"); }
-	public bool IsMissionsOpen() { return Shown("Missions"); }
-	public bool IsDailyMissionOpen() { return Shown("DailyMission"); }
-	public bool IsDailyRewardOpen() { return Shown("DailyReward"); }
+	public bool IsInitialScreen()
+	{
+		return Shown("InitialScreen");
+	}
+
+	public bool IsShopScreen()
+	{
+		return Shown("Shop");
+	}
+
+	public bool IsSaveMeScreen()
+	{
+		return Shown("SaveMe");
+	}
+
+	public bool IsMissionsOpen()
+	{
+		return Shown("Missions");
+	}
+
+	public bool IsDailyMissionOpen()
+	{
+		return Shown("DailyMission");
+	}
+
+	public bool IsDailyRewardOpen()
+	{
+		return Shown("DailyReward");
+	}
 
 	/**************** Panels ****************/
 
@@ -169,9 +198,20 @@ public class GUIControllerGP : MonoBehaviour
 		Show("CoinsAndBills", true);
 	}
 
-	public void CloseCoinsAndBills() { Show("CoinsAndBills", false); }
-	public void OpenOptions() { Show("Options", true); }
-	public void CloseOptions() { Show("Options", false); }
+	public void CloseCoinsAndBills()
+	{
+		Show("CoinsAndBills", false);
+	}
+
+	public void OpenOptions()
+	{
+		Show("Options", true);
+	}
+
+	public void CloseOptions()
+	{
+		Show("Options", false);
+	}
 
 	public void OpenMissions()
 	{
@@ -179,7 +219,10 @@ public class GUIControllerGP : MonoBehaviour
 		Show("Missions", true);
 	}
 
-	public void CloseMissions() { Show("Missions", false); }
+	public void CloseMissions()
+	{
+		Show("Missions", false);
+	}
 
 	public void OpenDailyMission()
 	{
@@ -189,7 +232,10 @@ public class GUIControllerGP : MonoBehaviour
 		Show("DailyMission", true);
 	}
 
-	public void CloseDailyMission() { Show("DailyMission", false); }
+	public void CloseDailyMission()
+	{
+		Show("DailyMission", false);
+	}
 
 	void OpenDailyReward()
 	{
@@ -199,7 +245,10 @@ public class GUIControllerGP : MonoBehaviour
 		Show("DailyReward", true);
 	}
 
-	public void CloseDailyReward() { Show("DailyReward", false); }
+	public void CloseDailyReward()
+	{
+		Show("DailyReward", false);
+	}
 
 	public void CloseNews()
 	{
@@ -257,13 +306,35 @@ public class GUIControllerGP : MonoBehaviour
 	int UpgradeLevel(string item)
 	{
 		ShopCharacter.CharacterData c = ShopCharacter.instance.players[ShopCharacter.instance.GetIndexSelect()];
-		return item == "Nitro" ? c.nitroLevel : item == "Magnet" ? c.magnetLevel : c.multScoreLevel;
+		if (item == "Nitro")
+		{
+			return c.nitroLevel;
+		}
+		else if (item == "Magnet")
+		{
+			return c.magnetLevel;
+		}
+		else
+		{
+			return c.multScoreLevel;
+		}
 	}
 
 	ShopCharacter.ItemData[] UpgradeLevels(string item)
 	{
 		ShopCharacter shop = ShopCharacter.instance;
-		return item == "Nitro" ? shop.nitroLevels : item == "Magnet" ? shop.magnetLevels : shop.multScoreLevels;
+		if (item == "Nitro")
+		{
+			return shop.nitroLevels;
+		}
+		else if (item == "Magnet")
+		{
+			return shop.magnetLevels;
+		}
+		else
+		{
+			return shop.multScoreLevels;
+		}
 	}
 
 	// The next level's price; the top level has none.
@@ -286,21 +357,73 @@ public class GUIControllerGP : MonoBehaviour
 
 	public void SetCarCost(string price, ShopCharacter.PriceType priceType)
 	{
-		Text("CarPrice", priceType == ShopCharacter.PriceType.Coin ? price + " coins" : priceType == ShopCharacter.PriceType.Bill ? price + " bills" : price);
+		if (priceType == ShopCharacter.PriceType.Coin)
+		{
+			Text("CarPrice", price + " coins");
+		}
+		else if (priceType == ShopCharacter.PriceType.Bill)
+		{
+			Text("CarPrice", price + " bills");
+		}
+		else
+		{
+			Text("CarPrice", price);
+		}
 	}
 
-	public void SetNitroCost(int price, ShopCharacter.PriceType priceType) { SetUpgradeCost("Nitro", price, priceType); }
-	public void SetMagnetCost(int price, ShopCharacter.PriceType priceType) { SetUpgradeCost("Magnet", price, priceType); }
-	public void SetMultScoreCost(int price, ShopCharacter.PriceType priceType) { SetUpgradeCost("MultScore", price, priceType); }
-	public void SetBoxCost(int price, ShopCharacter.PriceType priceType) { Text("BoxCost", Price(price, priceType)); }
-	public void SetImpulseCost(int price, ShopCharacter.PriceType priceType) { Text("ImpulseCost", Price(price, priceType)); }
-	public void SetShieldCost(int price, ShopCharacter.PriceType priceType) { Text("ShieldCost", Price(price, priceType)); }
-	public void SetFullMultiplyCost(int price, ShopCharacter.PriceType priceType) { Text("FullMultiplyCost", Price(price, priceType)); }
+	public void SetNitroCost(int price, ShopCharacter.PriceType priceType)
+	{
+		SetUpgradeCost("Nitro", price, priceType);
+	}
+
+	public void SetMagnetCost(int price, ShopCharacter.PriceType priceType)
+	{
+		SetUpgradeCost("Magnet", price, priceType);
+	}
+
+	public void SetMultScoreCost(int price, ShopCharacter.PriceType priceType)
+	{
+		SetUpgradeCost("MultScore", price, priceType);
+	}
+
+	public void SetBoxCost(int price, ShopCharacter.PriceType priceType)
+	{
+		Text("BoxCost", Price(price, priceType));
+	}
+
+	public void SetImpulseCost(int price, ShopCharacter.PriceType priceType)
+	{
+		Text("ImpulseCost", Price(price, priceType));
+	}
+
+	public void SetShieldCost(int price, ShopCharacter.PriceType priceType)
+	{
+		Text("ShieldCost", Price(price, priceType));
+	}
+
+	public void SetFullMultiplyCost(int price, ShopCharacter.PriceType priceType)
+	{
+		Text("FullMultiplyCost", Price(price, priceType));
+	}
 
 	// The owned amount, in the shop and on the item button of the play HUD.
-	public void SetImpulseAmount(int amount) { Text("ImpulseOwned", amount); Text("ImpulseAmount", amount); }
-	public void SetShieldAmount(int amount) { Text("ShieldOwned", amount); Text("ShieldAmount", amount); }
-	public void SetFullMultiplyAmount(int amount) { Text("FullMultiplyOwned", amount); Text("FullMultiplyAmount", amount); }
+	public void SetImpulseAmount(int amount)
+	{
+		Text("ImpulseOwned", amount);
+		Text("ImpulseAmount", amount);
+	}
+
+	public void SetShieldAmount(int amount)
+	{
+		Text("ShieldOwned", amount);
+		Text("ShieldAmount", amount);
+	}
+
+	public void SetFullMultiplyAmount(int amount)
+	{
+		Text("FullMultiplyOwned", amount);
+		Text("FullMultiplyAmount", amount);
+	}
 
 	void ShowSavedTotals()
 	{
@@ -309,9 +432,20 @@ public class GUIControllerGP : MonoBehaviour
 		SetHighScore(GameData.LoadHighScore());
 	}
 
-	public void SetTotalCoins(int coins) { Text("TotalCoins", coins); }
-	public void SetTotalBills(int bills) { Text("TotalBills", bills); }
-	public void SetHighScore(int score) { Text("HighScore", score); }
+	public void SetTotalCoins(int coins)
+	{
+		Text("TotalCoins", coins);
+	}
+
+	public void SetTotalBills(int bills)
+	{
+		Text("TotalBills", bills);
+	}
+
+	public void SetHighScore(int score)
+	{
+		Text("HighScore", score);
+	}
 
 	public void UpdateSoundBtt()
 	{
@@ -319,9 +453,23 @@ public class GUIControllerGP : MonoBehaviour
 	}
 
 	// A visited social page hides its button for good (its reward is given once).
-	public void DisableFacebookButton() { GameData.SaveFacebookButton(true); SocialUsed("FacebookButton"); }
-	public void DisableTwitterButton() { GameData.SaveTwitterButton(true); SocialUsed("TwitterButton"); }
-	public void DisableGooglePlusButton() { GameData.SaveGooglePlusButton(true); SocialUsed("GoogleButton"); }
+	public void DisableFacebookButton()
+	{
+		GameData.SaveFacebookButton(true);
+		SocialUsed("FacebookButton");
+	}
+
+	public void DisableTwitterButton()
+	{
+		GameData.SaveTwitterButton(true);
+		SocialUsed("TwitterButton");
+	}
+
+	public void DisableGooglePlusButton()
+	{
+		GameData.SaveGooglePlusButton(true);
+		SocialUsed("GoogleButton");
+	}
 
 	void SocialUsed(string button)
 	{
@@ -408,14 +556,20 @@ public class GUIControllerGP : MonoBehaviour
 		EnablePauseBtt();
 	}
 
-	public bool IsResuming() { return Shown("Resume"); }
+	public bool IsResuming()
+	{
+		return Shown("Resume");
+	}
 
-	public void EnablePauseBtt() { PauseButtons(true); }
+	public void EnablePauseBtt()
+	{
+		PauseButtons(true);
+	}
 
 	void PauseButtons(bool enabled)
 	{
-		B("GPPause").isEnabled = enabled;
-		B("GPSuspend").isEnabled = enabled;
+		GetButton("GPPause").isEnabled = enabled;
+		GetButton("GPSuspend").isEnabled = enabled;
 	}
 
 	public void EnableGo()
@@ -432,9 +586,20 @@ public class GUIControllerGP : MonoBehaviour
 		goAnim.SetActive(false);
 	}
 
-	public void UseSingleUseItem1() { B("GPUseImpulse").isEnabled = false; }
-	public void UseSingleUseItem2() { B("GPUseShield").isEnabled = false; }
-	public void UseSingleUseItem3() { B("GPUseFullMultiply").isEnabled = false; }
+	public void UseSingleUseItem1()
+	{
+		GetButton("GPUseImpulse").isEnabled = false;
+	}
+
+	public void UseSingleUseItem2()
+	{
+		GetButton("GPUseShield").isEnabled = false;
+	}
+
+	public void UseSingleUseItem3()
+	{
+		GetButton("GPUseFullMultiply").isEnabled = false;
+	}
 
 	public void ShowRewardHud(bool dailyMission, bool missions)
 	{
@@ -466,6 +631,7 @@ public class GUIControllerGP : MonoBehaviour
 	{
 		PauseButtons(false);
 		Show("SaveMe", true);
+		UpdateSaveMeLabels();
 		SoundManager.instance.PlaySaveMe();
 	}
 
@@ -534,13 +700,24 @@ public class GUIControllerGP : MonoBehaviour
 		Symbol(2, d.GetSymbol2(), d.GetSymbolDone2());
 		Symbol(3, d.GetSymbol3(), d.GetSymbolDone3());
 		Symbol(4, d.GetSymbol4(), d.GetSymbolDone4());
-		UISprite icon = O("RewardIcon").GetComponent<UISprite>();
+		UISprite icon = GetObject("RewardIcon").GetComponent<UISprite>();
 		icon.spriteName = d.GetRewardIcon();
 		icon.atlas = d.GetRewardAtlas();
 		Text("RewardAmount", "x" + d.GetRewardAmount());
 		Text("TimeLeft", d.GetTimeLeftStr());
 		bool claim = d.IsDailyMissionDone() && !d.IsDailyMissionRewardDone();
-		Text("DailyMissionState", claim ? "done: claim the reward" : d.IsDailyMissionRewardDone() ? "reward collected" : "find the four symbols in runs");
+		if (claim)
+		{
+			Text("DailyMissionState", "done: claim the reward");
+		}
+		else if (d.IsDailyMissionRewardDone())
+		{
+			Text("DailyMissionState", "reward collected");
+		}
+		else
+		{
+			Text("DailyMissionState", "find the four symbols in runs");
+		}
 		Show("DoDailyMission", claim);
 		UpdateDailyMissionRewardAlert();
 	}
@@ -559,9 +736,28 @@ public class GUIControllerGP : MonoBehaviour
 
 	/**************** Objects by name ****************/
 
-	GameObject O(string name) { return objects[name]; }
-	UIButton B(string name) { return objects[name].GetComponent<UIButton>(); }
-	void Text(string label, object value) { objects[label].GetComponent<UILabel>().text = "" + value; }
-	void Show(string name, bool show) { objects[name].SetActive(show); }
-	bool Shown(string name) { return objects[name].activeSelf; }
+	GameObject GetObject(string name)
+	{
+		return objects[name];
+	}
+
+	UIButton GetButton(string name)
+	{
+		return objects[name].GetComponent<UIButton>();
+	}
+
+	void Text(string label, object value)
+	{
+		objects[label].GetComponent<UILabel>().text = "" + value;
+	}
+
+	void Show(string name, bool show)
+	{
+		objects[name].SetActive(show);
+	}
+
+	bool Shown(string name)
+	{
+		return objects[name].activeSelf;
+	}
 }
