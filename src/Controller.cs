@@ -93,12 +93,25 @@ public class Controller : MonoBehaviour {
 		forceMag = forceMagDefault;
 	}
 
-	// ---------------- lanes ----------------
+	public float GetLeftLaneX()
+	{
+		return GameController.instace.GetLeftLaneX();
+	}
 
-	public float GetLeftLaneX() { return GameController.instace.GetLeftLaneX(); }
-	public float GetMiddleLaneX() { return GameController.instace.GetMiddleLaneX(); }
-	public float GetRightLaneX() { return GameController.instace.GetRightLaneX(); }
-	public float GetSizeLaneX() { return GameController.instace.GetSizeLaneX(); }
+	public float GetMiddleLaneX()
+	{
+		return GameController.instace.GetMiddleLaneX();
+	}
+
+	public float GetRightLaneX()
+	{
+		return GameController.instace.GetRightLaneX();
+	}
+
+	public float GetSizeLaneX()
+	{
+		return GameController.instace.GetSizeLaneX();
+	}
 
 	public float GetCurrentLaneX()
 	{
@@ -107,11 +120,20 @@ public class Controller : MonoBehaviour {
 		return GetMiddleLaneX();
 	}
 
-	public Position GetPositionStand() { return positionStand; }
+	public Position GetPositionStand()
+	{
+		return positionStand;
+	}
 
-	public void SetPositionStand(Position p) { positionStand = p; }
+	public void SetPositionStand(Position p)
+	{
+		positionStand = p;
+	}
 
-	public bool IsChangingLane() { return changingLane; }
+	public bool IsChangingLane()
+	{
+		return changingLane;
+	}
 
 	// Applies directInput (Left/Right move one lane, within the road) and moves sideways towards the lane.
 	// True when a new lane change started this frame.
@@ -137,24 +159,50 @@ public class Controller : MonoBehaviour {
 		return started;
 	}
 
-	// ---------------- body ----------------
+	public Vector3 GetBoxCenter()
+	{
+		return box.center;
+	}
 
-	public Vector3 GetBoxCenter() { return box.center; }
-	public Vector3 GetBoxSize() { return box.size; }
-	public Vector3 GetBoxMin() { return box.bounds.min; }
-	public Vector3 GetBoxMax() { return box.bounds.max; }
-	public GameObject GetModel() { return model; }
-	public AnimatorController GetAnimatorController() { return GetComponent<AnimatorController>(); }
+	public Vector3 GetBoxSize()
+	{
+		return box.size;
+	}
+
+	public Vector3 GetBoxMin()
+	{
+		return box.bounds.min;
+	}
+
+	public Vector3 GetBoxMax()
+	{
+		return box.bounds.max;
+	}
+
+	public GameObject GetModel()
+	{
+		return model;
+	}
+
+	public AnimatorController GetAnimatorController()
+	{
+		return GetComponent<AnimatorController>();
+	}
 
 	public void UpdateAnimatorSpeed(float s)
 	{
 		foreach (Animator a in GetComponentsInChildren<Animator>()) a.speed = s;
 	}
 
-	bool IsPlayer() { return GameController.instace.GetPlayerController() == this; }
-	static bool Bones() { return ShopCharacter.instance.charactersWithBones; }
+	bool IsPlayer()
+	{
+		return GameController.instace.GetPlayerController() == this;
+	}
 
-	// ---------------- motion ----------------
+	static bool Bones()
+	{
+		return ShopCharacter.instance.charactersWithBones;
+	}
 
 	public void MoveForward()
 	{
@@ -192,11 +240,20 @@ public class Controller : MonoBehaviour {
 		}
 	}
 
-	public float GetGroundHeight() { return groundHeight; }
+	public float GetGroundHeight()
+	{
+		return groundHeight;
+	}
 
-	public bool IsGrounded() { return grounded; }
+	public bool IsGrounded()
+	{
+		return grounded;
+	}
 
-	public bool IsRamp() { return onRamp; }
+	public bool IsRamp()
+	{
+		return onRamp;
+	}
 
 	// Follows the ground, flies off a ramp's top with the slope's climb and falls back with gravity. A ramp
 	// counts when the character lands after it (or drives off it onto a roof).
@@ -311,8 +368,6 @@ public class Controller : MonoBehaviour {
 		return 0;
 	}
 
-	// ---------------- dead physics and shadow ----------------
-
 	// The body is thrown along hitDir with forceMag and spun with torqueMag (which then goes back to its default).
 	public void EnablePhysics()
 	{
@@ -333,11 +388,20 @@ public class Controller : MonoBehaviour {
 		body.angularVelocity = Vector3.zero;
 	}
 
-	public bool PhysicsEnabled() { return physics; }
+	public bool PhysicsEnabled()
+	{
+		return physics;
+	}
 
-	public void SetTorqueMag(float t) { torqueMag = t; }
+	public void SetTorqueMag(float t)
+	{
+		torqueMag = t;
+	}
 
-	public float GetTorqueMagSkid() { return torqueMagSkid; }
+	public float GetTorqueMagSkid()
+	{
+		return torqueMagSkid;
+	}
 
 	public void ResetShadow()
 	{
@@ -359,8 +423,6 @@ public class Controller : MonoBehaviour {
 	{
 		shadow.gameObject.SetActive(true);
 	}
-
-	// ---------------- contacts ----------------
 
 	public void OnTriggerEnter(Collider other)
 	{
@@ -437,8 +499,10 @@ public class Controller : MonoBehaviour {
 		Missions.instance.policeHits++;
 		Missions.instance.totalPoliceHits++;
 		GameAttribute.gameAttribute.distance += GameController.instace.scoreAddEnemy;
+		// A bump takes one tutorial step: the nitro's needs a sprinting bump after the "enemy" one.
+		int tutorialStep = GameController.instace.tutorialStep;
 		GameController.instace.TutorialStepDone("enemy");
-		if (IsSprintActive()) GameController.instace.TutorialStepDone("nitro");
+		if (IsSprintActive() && GameController.instace.tutorialStep == tutorialStep) GameController.instace.TutorialStepDone("nitro");
 	}
 
 	// A sprint crashes through, the shield takes the hit (one of its shieldHits).
@@ -448,7 +512,8 @@ public class Controller : MonoBehaviour {
 			particles.EnableCrash(pos, front, false, true);
 		} else {
 			particles.EnableCrash(pos, front, false, false);
-			if (--shieldHitsLeft <= 0) EndShield();
+			shieldHitsLeft--;
+			if (shieldHitsLeft <= 0) EndShield();
 		}
 		SoundManager.instance.PlayingSound("ObstacleCrash", false, transform.position);
 	}
@@ -493,8 +558,6 @@ public class Controller : MonoBehaviour {
 		magnet.SetActive(false);
 		EndShield();
 	}
-
-	// ---------------- the player ----------------
 
 	// At GameController.posStart in the middle lane, every effect off; its loop starts once play allows.
 	public void InitPlayer()
@@ -593,14 +656,25 @@ public class Controller : MonoBehaviour {
 
 	void UpdateEffects(float dt)
 	{
-		if (rollLeft > 0 && (rollLeft -= dt) <= 0 && grounded && Bones()) GetAnimatorController().CharacterRun();
-		bool sprint = nitroLeft > 0 || impulseLeft > 0;
+		if (rollLeft > 0) {
+			rollLeft -= dt;
+			if (rollLeft <= 0 && grounded && Bones()) GetAnimatorController().CharacterRun();
+		}
+		// The boost follows whichever of nitro and impulse still runs, from the moment either ends.
+		bool nitro = nitroLeft > 0;
+		bool impulse = impulseLeft > 0;
 		nitroLeft -= dt;
 		impulseLeft -= dt;
-		if (sprint && !(nitroLeft > 0 || impulseLeft > 0)) UpdateSprint();
-		if (magnetLeft > 0 && (magnetLeft -= dt) <= 0) magnet.SetActive(false);
+		if ((nitro && nitroLeft <= 0) || (impulse && impulseLeft <= 0)) UpdateSprint();
+		if (magnetLeft > 0) {
+			magnetLeft -= dt;
+			if (magnetLeft <= 0) magnet.SetActive(false);
+		}
 		multiplyLeft -= dt;
-		if (shieldLeft > 0 && (shieldLeft -= dt) <= 0) EndShield();
+		if (shieldLeft > 0) {
+			shieldLeft -= dt;
+			if (shieldLeft <= 0) EndShield();
+		}
 	}
 
 	// The chaser stops chaseTime after it has come up behind the player.
@@ -694,11 +768,30 @@ public class Controller : MonoBehaviour {
 		fullMultiply = true;
 	}
 
-	public bool IsImpulseActive() { return impulseLeft > 0; }
-	public bool IsShieldActive() { return shieldLeft > 0; }
-	public bool IsFullMultiplyActive() { return fullMultiply; }
-	public bool IsMultiplyActive() { return multiplyLeft > 0; }
-	public bool IsSprintActive() { return nitroLeft > 0 || impulseLeft > 0; }
+	public bool IsImpulseActive()
+	{
+		return impulseLeft > 0;
+	}
+
+	public bool IsShieldActive()
+	{
+		return shieldLeft > 0;
+	}
+
+	public bool IsFullMultiplyActive()
+	{
+		return fullMultiply;
+	}
+
+	public bool IsMultiplyActive()
+	{
+		return multiplyLeft > 0;
+	}
+
+	public bool IsSprintActive()
+	{
+		return nitroLeft > 0 || impulseLeft > 0;
+	}
 
 	public void EnableAudioSourceComponent()
 	{
@@ -714,8 +807,8 @@ public class Controller : MonoBehaviour {
 			GameController.instace.SaveMe();
 			yield break;
 		}
-		GUIControllerGP.instance.SaveMeOn();
 		GameController.instace.SetWaitTimeSaveMe();
+		GUIControllerGP.instance.SaveMeOn();
 		while (Time.time < GameController.instace.GetWaitTimeSaveMe()) yield return Wait();
 		GameController.instace.StartCoroutine(GameController.instace.ResetGame());
 	}

@@ -8,16 +8,14 @@ using System.Collections.Generic;
 /// </summary>
 public static partial class GameScene {
 
-	public static GameObject root;
+	static GameObject root;
 	static GameController gameController;
 	static GUICallbacks guiCallbacks;
-	static SoundManager soundManager;
 	static PatternSystem patternSystem;
 	static ShopCharacter shopCharacter;
 	static GUIControllerGP guiController;
-	static Transform cameraTransform;
 
-	public static GameObject Build()
+	public static void Build()
 	{
 		root = new GameObject("Scene");
 		root.SetActive(false);
@@ -27,7 +25,6 @@ public static partial class GameScene {
 		BuildGui();
 		Wire();
 		root.SetActive(true);
-		return root;
 	}
 
 	static GameObject Child(Transform parent, string name, Vector3 localPosition)
@@ -50,7 +47,6 @@ public static partial class GameScene {
 		AppEventHandler appEvents = events.AddComponent<AppEventHandler>();
 		appEvents.bridge = bridge;
 		appEvents.uniRate = uniRate;
-		appEvents.TimeBetweenAds = 30f;
 
 		guiCallbacks = Child(r, "GUICallbacks", Vector3.zero).AddComponent<GUICallbacks>();
 		guiCallbacks.bridge = bridge;
@@ -60,7 +56,6 @@ public static partial class GameScene {
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		CameraFollow follow = cam.AddComponent<CameraFollow>();
-		cameraTransform = cam.transform;
 
 		Child(r, "SettingMaterial", Vector3.zero).AddComponent<SettingMaterial>();
 		Child(r, "GameAttribute", Vector3.zero).AddComponent<GameAttribute>();
@@ -68,33 +63,15 @@ public static partial class GameScene {
 		GameController g = gameController = Child(r, "GameController", Vector3.zero).AddComponent<GameController>();
 		g.cameraFol = follow;
 		g.bridge = bridge;
-		g.posStart = new Vector3(0f, 0f, 0f);
-		g.posStartSaveMe = new Vector3(0f, 0f, 0f);
 		g.enemyFollowDistance = 3f;
 		// One more police car may join the road after each of these race times (seconds).
 		g.moreEnemiesTimeMin = new float[] { 20f, 60f, 120f };
 		g.moreEnemiesTimeMax = new float[] { 40f, 90f, 180f };
-		g.speedAddEveryDistance = 300f; g.speedAdd = 0.5f; g.speedMax = 20f; g.speedLessSideHit = 2.7f;
-		g.nitroTimeFactor = 1f; g.magnetTimeFactor = 1f; g.multScoreTimeFactor = 1f;
-		g.impulseSpeed = 7; g.impulseTime = 10;
-		g.shieldHits = 1; g.shieldTime = 30;
-		g.fullMultiplyValue = 5;
-		g.nearCrossStop = true; g.nearCrossDistBefore = 30f; g.nearCrossDistAfter = 0.5f;
 		// Where crossing traffic waits: indices into the four lane borders (-2.7, -0.9, 0.9, 2.7); stop[0] for traffic
 		// coming from the left, stop[1] from the right. {0,3} keeps the road clear; the others block an outer lane or both.
 		g.crossStops = new GameController.CrossStop[] { Stop(0, 3), Stop(1, 3), Stop(0, 2), Stop(1, 2) };
 		g.saveMeTime = 5f;
-		g.scoreMax = 1000000000f;
-		g.consumibleItemsMax = 9999;
-		g.scoreAddObs = 50f; g.scoreAddEnemy = 500f; g.scoreAddItem = 100f;
-		g.scoreAddRamp = 50f; g.scoreAddRampBus = 100f; g.scoreAddFall = 100f;
 		g.enemyRandom = new List<ControllerEnemyRandom>();
-		g.newEnemyOdds = 4f; g.enemyStayDuration = 1f; g.enemyStayTime = 60f;
-		g.missionSymbolMinTime = 15f;
-		g.billMinTime = 60f; g.billOdds = 5f;
-		g.powerupMinTime = 10f; g.nitroMinTime = 60f; g.magnetMinTime = 45f; g.multMinTime = 45f; g.jumpMinTime = 60f;
-		g.verticalObstacleMinTime = 15f; g.verticalObstacleIniTime = 60f; g.verticalObstacleMoreTime = 180f;
-		g.verticalCoinsMinTime = 60f; g.verticalCoinsIniTime = 60f;
 
 		// The tutorial prompts (an arrow sprite with its text); Wire puts them in the play panel.
 		g.tutorialSteps = new GameController.TutorialStep[] {
@@ -109,7 +86,7 @@ public static partial class GameScene {
 		};
 
 		GameObject sm = Child(r, "SoundManager", Vector3.zero);
-		SoundManager s = soundManager = sm.AddComponent<SoundManager>();
+		SoundManager s = sm.AddComponent<SoundManager>();
 		sm.AddComponent<SoundManagerEditor>();
 		// Blank clips: the loops play until stopped, the others for their length.
 		s.musicSound = Source(sm, "Music", 0.8f, 120f, true);

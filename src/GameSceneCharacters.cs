@@ -43,7 +43,6 @@ public static partial class GameScene {
 		shop.buyCoinsAmount = new int[] { 1000, 5000, 15000 };
 		shop.buyBillsAmount = new int[] { 10, 30, 100 };
 		// The shop row: the characters stand 5 m apart behind the start; the camera looks back at the browsed one.
-		shop.startPosZ = 0;
 		shop.diffPosZ = 5;
 		shop.camRotX = 12;
 		shop.camRotY = 200;

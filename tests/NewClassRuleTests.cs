@@ -6,8 +6,8 @@ using Xunit;
 
 /// <summary>
 /// The rules that the added game classes bring and the jobs rest on, where the job tests do not already go:
-/// GameAttribute (side hit once, the save-me resets), Controller (effect times by level, the save-me wait), Item and
-/// PatternSystem (pickup counts, the time rules that fill a block, crossing stops, block recycling) and
+/// GameAttribute (side hit once, the save-me resets), Controller (the sprint boost of nitro and impulse, the save-me
+/// wait), Item and PatternSystem (pickup counts, the time rules that fill a block, crossing stops, block recycling) and
 /// GUIControllerGP (save-me countdown, resume countdown dropped on suspend, the version recorded on a first launch).
 /// </summary>
 public class NewClassRuleTests : GameTest
@@ -92,26 +92,22 @@ public class NewClassRuleTests : GameTest
 
 	/************ Controller ************/
 
+	// The sprint's boost is the larger of the running nitro's and impulse's, from the moment either ends.
 	[Fact]
-	public void EffectsLastLongerWithTheSelectedCharactersUpgradeLevel()
+	public void SprintBoostFollowsWhicheverOfNitroAndImpulseStillRuns()
 	{
-		StartRun(() => { GameData.SaveNitroLevel(0, 0); GameData.SaveMagnetLevel(2, 0); GameData.SaveMultScoreLevel(4, 0); });
-		GC.nitroTimeFactor = GC.magnetTimeFactor = GC.multScoreTimeFactor = 0.25f;
+		StartRun();
+		GC.nitroTimeFactor = 0.25f;
+		GC.impulseTime = 3;
 		Controller c = Player;
-		float step = c.levelTimeStep;
-		float[] expected = { c.nitroTime * 0.25f, c.magnetTime * (1 + 2 * step) * 0.25f, c.multiplyTime * (1 + 4 * step) * 0.25f };
-		Assert.True(expected[1] > c.magnetTime * 0.25f && expected[2] > c.multiplyTime * 0.25f);
 		c.Nitro();
-		c.Magnet();
-		c.Multiply();
-		Func<bool>[] active = { c.IsSprintActive, () => c.magnet.activeSelf, c.IsMultiplyActive };
-		float[] lasted = new float[3];
-		for (float t = 0; lasted.Contains(0) && t < 6; t += 1f / 60)
-		{
-			for (int i = 0; i < 3; i++) if (lasted[i] == 0 && !active[i]()) lasted[i] = t;
-			Host.Frame();
-		}
-		for (int i = 0; i < 3; i++) Assert.InRange(lasted[i], expected[i] - 0.05f, expected[i] + 0.05f);
+		c.Impulse();
+		Assert.Equal(c.nitroSpeed, GA.speed - GA.GetSpeedWithoutEffects(), 3);
+		Do("wait 1.2");
+		Assert.Equal(GC.impulseSpeed, GA.speed - GA.GetSpeedWithoutEffects(), 3);
+		Do("wait 2");
+		Assert.False(c.IsSprintActive());
+		Assert.Equal(0, GA.speed - GA.GetSpeedWithoutEffects(), 3);
 	}
 
 	[Fact]
@@ -120,9 +116,10 @@ public class NewClassRuleTests : GameTest
 		StartRun();
 		Item obstacle = Items(Lay(0), Item.TypeItem.Obstacle).First(o => o.transform.position.x == 0);
 		Teleport(0, obstacle.GetBoxMin().z - 3, Controller.Position.Middle);
-		Do("wait 1");
+		for (int i = 0; i < 60 && !Visible("SaveMe"); i++) Host.Frame();
+		// It opens with its cost and countdown filled.
 		Assert.Equal(("free", "5"), (Label("SaveMeCost"), Label("SaveMeCountdown")));
-		Do("wait 2");
+		Do("wait 2.5");
 		Assert.Equal("3", Label("SaveMeCountdown"));
 		// No video is available: a message says so, and unlike a bill purchase it does not hold the countdown.
 		Do("tap GPSaveMeVideo", "wait 1");

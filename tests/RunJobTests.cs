@@ -318,16 +318,20 @@ public class RunJobTests : GameTest
 		Assert.Equal("3", Label("ShieldAmount"));
 		Assert.Equal(GC.GetTutorialStepInd("enemy"), GC.tutorialStep);
 		// A police car comes alongside: the arrow points at it; swiping that way bumps it (then again with a nitro).
+		// Each step's prompt shows, and a bump takes one step.
 		foreach (string step in new[] { "enemy", "nitro" })
 		{
 			int index = GC.GetTutorialStepInd(step);
 			GameObject arrow = GC.tutorialSteps[index].gui;
-			for (int i = 0; i < 300 && GC.tutorialStep <= index; i++)
+			bool prompted = false;
+			for (int i = 0; i < 600 && GC.tutorialStep <= index; i++)
 			{
 				Do("wait 0.1");
+				prompted |= arrow.activeSelf;
 				if (arrow.activeSelf) Do("swipe " + (arrow.GetComponent<UISprite>().flip == UIBasicSprite.Flip.Nothing ? "right" : "left"));
 			}
-			Assert.True(GC.tutorialStep > index, step);
+			Assert.True(prompted, step);
+			Assert.Equal(index + 1, GC.tutorialStep);
 		}
 		Assert.True(GameData.LoadTutorial());
 		Do("wait 3.5");
