@@ -408,7 +408,7 @@ public class AppEventHandler : MonoBehaviour
 
 	public void OnGameCenterAuth(bool resultIsSucceeded) 
 	{ 
-		GameData.SavePlayerConnected(true);
+		GameData.SavePlayerConnected(resultIsSucceeded);
 		if(GameData.LoadShowingLeaderboard())
 		{
 			GameData.SaveShowingLeaderboard(false);

@@ -91,7 +91,7 @@ public class ControllerEnemyFollow : Controller
 	public void Enable()
 	{
 		enabled = true;
-		siren = transform.GetComponentInChildren<PoliceSiren> ();
+		siren = transform.GetComponentInChildren<PoliceSiren> (true);
 		firstRun = true;
 		speedAdd = GameController.instace.speedAdd * 2;
 		gameObject.SetActive (true);

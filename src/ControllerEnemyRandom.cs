@@ -657,7 +657,7 @@ public class ControllerEnemyRandom : Controller {
 			// configured near distances plus 10. Other obstacles reserve 5 lengths behind and 10
 			// ahead.
 			if (max.x > pos.x && min.x < pos.x && max.z + extraBackZ > pos.z && min.z - extraFrontZ < pos.z) {
-				if (it.typeItem == Item.TypeItem.Obstacle || it.typeItem == Item.TypeItem.Moving_Obstacle || it.typeItem == Item.TypeItem.Obstacle_Roll || it.typeItem == Item.TypeItem.Obstacle_Barricade) {
+				if (it.typeItem == Item.TypeItem.Obstacle || it.typeItem == Item.TypeItem.Moving_Obstacle || it.typeItem == Item.TypeItem.Obstacle_Roll || it.typeItem == Item.TypeItem.Obstacle_Barricade || it.typeItem == Item.TypeItem.Cross_Moving_Obstacle) {
 					return false;
 				}
 			}
@@ -801,7 +801,7 @@ public class ControllerEnemyRandom : Controller {
 			// it accelerates toward the lower of the current and base speeds.
 			if (GameController.instace.raceTime < GameController.instace.enemyStayTime && !GameController.instace.IsDoingTutorial() && !reachingPlayer && GameController.instace.raceTime - reachedPlayerTime > GameController.instace.enemyStayDuration) {
 				speedMove -= speedAdd * 0.1f;
-			} else if (speedMove + speedAdd < speedCheck) {
+			} else if (speedMove + speedAdd * 2 < speedCheck) {
 				speedMove += speedAdd * 2;
 			} else {
 				speedMove = speedCheck;
@@ -843,7 +843,7 @@ public class ControllerEnemyRandom : Controller {
 	}
 
 	protected override void EnemyHit(Transform other) {
-		if (other.GetComponent<Controller> () != null) { 
+		if (other.GetComponent<Controller> () != null && other.GetComponent<ControllerEnemyRandom> () == null) { 
 			if (other.GetComponent<Controller> ().IsSprintActive ()) {
 				deadPhysics = false;
 			}

@@ -529,8 +529,9 @@ public class GUICallbacks : MonoBehaviour
                   // Offers the first package, in array order, whose amount alone covers the cost.
                   // The loop stops at the first match. Example: 2 bills, cost 10, amounts {5, 15,
                   // 40} picks index 1 and shows 8 missing. If no package is large enough, nothing
-                  // is shown.
-                  for(int i = 0; i <= auxBillPackage.Length-1; i++)
+                  // is shown and the countdown goes on.
+                  int i;
+                  for(i = 0; i <= auxBillPackage.Length-1; i++)
                   {
                       // buyBillsAmount is read at the same index as auxBillPackage, so both lists
                       // must keep the same order.
@@ -558,6 +559,10 @@ public class GUICallbacks : MonoBehaviour
                       }
                   }
                   
+                  if(i == auxBillPackage.Length)
+                  {
+                      GameController.instace.ResumeSaveMeCountDown();
+                  }
                   
 				}
             }

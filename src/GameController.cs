@@ -483,7 +483,6 @@ public class GameController : MonoBehaviour {
 				GameAttribute.gameAttribute.speed = speedMax;
 			}
 
-			countAddSpeed++;
             distanceCheck = 0;
 
         }

@@ -27,6 +27,7 @@ public class ItemInBox : MonoBehaviour {
 		iniScale = transform.localScale;
 		minScale = new Vector3(0.01f, 0.01f, 0.01f);
 
+		InitRotate();
 		InitScale();
 	}
 	

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 public class Missions : MonoBehaviour
 {
 	List<MissionData> missions;
+	List<string> missionTerms;
 	int nMissionsInGroup = 3;
 	int missionGroup = 0;
 	int maxMissionGroup;
@@ -100,6 +101,7 @@ public class Missions : MonoBehaviour
 	void ImportMissions(I2.Loc.LanguageSource source)
 	{
 		missions = new List<MissionData> ();
+		missionTerms = new List<string> ();
 		List<string> terms = source.GetTermsList ();
 		foreach(string term in terms)
 		{
@@ -111,7 +113,10 @@ public class Missions : MonoBehaviour
 				int n;
 				bool result = int.TryParse(descript[1], out n);
 				if(result)
+				{
 					missions.Add(new MissionData(descript[0], n));
+					missionTerms.Add(term);
+				}
 			}
 		}
 		
@@ -451,8 +456,7 @@ public class Missions : MonoBehaviour
 	
 	public string GetKey(int numMission)
 	{
-		// Indexes the raw term list, which includes terms that are not missions.
-		return source.GetTermsList()[numMission];
+		return missionTerms[numMission];
 	}
 	
 	public I2.Loc.LanguageSource GetLanguageSource()

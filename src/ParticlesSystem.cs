@@ -179,6 +179,10 @@ public class ParticlesSystem : MonoBehaviour
 			bill.SetActive (false);
 		}
 
+		if (coinBag != null) {
+			coinBag.SetActive (false);
+		}
+
 		if (item != null) {
 			item.SetActive (false);
 		}
@@ -473,6 +477,7 @@ public class ParticlesSystem : MonoBehaviour
 	public void EnableBill (Vector3 pos)
 	{
 		if (bill != null) {
+			bill.transform.position = new Vector3 (pos.x, pos.y + billY, pos.z);
 			bill.SetActive (true);
 			StartCoroutine (DisableBill ());
 		}

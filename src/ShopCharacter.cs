@@ -283,9 +283,9 @@ public class ShopCharacter : MonoBehaviour
 
         StartCoroutine(SetUpgradeItemsCost());
         StartCoroutine(InitSingleUseItemsCost());
-        StartCoroutine(WaitInput());
+        StartCoroutine("WaitInput");
         UpdateCarInfo();
-        StartCoroutine(MoveToCar());
+        StartCoroutine("MoveToCar");
     }
     /// <summary>
     /// Characters stand in a row along z, spaced by diffPosZ. For example, startPosZ 0, diffPosZ 5
@@ -363,6 +363,11 @@ public class ShopCharacter : MonoBehaviour
                 }
             }
             idle.enabled = false;
+            // Browsed back before the fade-out ended: IdleSoundOn found the source still on, so it starts here.
+            if (nplayer == indexSelect)
+            {
+                StartCoroutine(IdleSoundOn(nplayer));
+            }
         }
     }
     void Update()

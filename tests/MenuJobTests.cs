@@ -185,8 +185,15 @@ public class MenuJobTests : GameTest
 	public void Job16_MissionsListedBoughtAndCompletedInARun()
 	{
 		Played(() => { GameData.SaveCoin(600); GameData.SaveMissionDone(2, true); GameData.SaveFullMultiplys(1); });
+		// The texts' sheet lists another term before the missions.
+		var terms = I2.Loc.LocalizationManager.Sources[0].mTerms;
+		var other = terms[terms.Count - 1];
+		terms.Remove(other);
+		terms.Insert(0, other);
 		Launch();
 		Do("tap OpenMissions");
+		terms.Remove(other);
+		terms.Add(other);
 		Assert.Equal("Run 200 m in one run", Label("Mission1"));
 		Assert.Equal("Jump off a ramp in one run (done)", Label("Mission3"));
 		Assert.Equal("500 coins", Label("MissionPrice2"));
@@ -307,6 +314,9 @@ public class MenuJobTests : GameTest
 		Assert.Equal("20000", Label("HighScore"));
 		Do("tap OpenOptions", "tap OMLeaderboard");
 		Assert.Contains("leaderboard: LEADERBOARD_ID", Bridge.shown);
+		// A failed sign-in leaves the player signed out.
+		Bridge.RaiseGameCenterAuth(false);
+		Assert.False(GameData.LoadPlayerConnected());
 		Bridge.RaiseAdDisplay("video", "audio_starting", "save-me");
 		Assert.True(AudioListener.pause);
 		Bridge.RaiseAdDisplay("video", "audio_finished", "save-me");

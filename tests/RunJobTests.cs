@@ -48,7 +48,7 @@ public class RunJobTests : GameTest
 	public void Job07_RunCountsDownThenRunsOnStreamedTrackWithHud()
 	{
 		Played(() => GameData.SaveImpulses(1));
-		Launch();
+		Launch(6);
 		Do("tap MMNext");
 		Assert.True(Visible("Shop"));
 		Do("tap MMPlay");
@@ -68,9 +68,15 @@ public class RunJobTests : GameTest
 		Assert.True(coins >= 4, "coins " + coins);
 		Assert.True(Num("RunScore") > 80 + 100 * coins, "score " + Label("RunScore"));
 		Assert.True(GA.speed > GA.startSpeed);
+		Assert.Equal(GA.speed - GA.startSpeed, GC.GetSpeedTotalInc(), 2);
 		// Passing the spawn check laid a fourth block ahead.
 		PatternSystem ps = PatternSystem.instance;
 		Assert.Equal(3, ps.standardBlocks.Concat(ps.crossBlocks).Count(b => b.buildingActive));
+		// The tunnel's traffic overhead turns at the track's edge and comes back.
+		Transform tunnel = Find("TunnelCar").transform;
+		float x = tunnel.position.x;
+		Do("wait 5");
+		Assert.True(tunnel.position.x > x, "tunnel car at " + tunnel.position.x);
 	}
 
 	[Fact]
