@@ -739,10 +739,10 @@ public class GameData : MonoBehaviour
     /// <summary>
     /// Save daily mission symbol 1.
     /// </summary>
-    /// <param name="version">Symbol.</param>
-    public static void SaveDailyMissionSymbol1(string version)
+    /// <param name="symbol">Symbol.</param>
+    public static void SaveDailyMissionSymbol1(string symbol)
     {
-        PlayerPrefs.SetString("DailyMissionSymbol1", version);
+        PlayerPrefs.SetString("DailyMissionSymbol1", symbol);
     }
 
     /// <summary>
@@ -758,10 +758,10 @@ public class GameData : MonoBehaviour
     /// <summary>
     /// Save daily mission symbol 2.
     /// </summary>
-    /// <param name="version">Symbol.</param>
-    public static void SaveDailyMissionSymbol2(string version)
+    /// <param name="symbol">Symbol.</param>
+    public static void SaveDailyMissionSymbol2(string symbol)
     {
-        PlayerPrefs.SetString("DailyMissionSymbol2", version);
+        PlayerPrefs.SetString("DailyMissionSymbol2", symbol);
     }
 
     /// <summary>
@@ -776,10 +776,10 @@ public class GameData : MonoBehaviour
     /// <summary>
     /// Save daily mission symbol 3.
     /// </summary>
-    /// <param name="version">Symbol.</param>
-    public static void SaveDailyMissionSymbol3(string version)
+    /// <param name="symbol">Symbol.</param>
+    public static void SaveDailyMissionSymbol3(string symbol)
     {
-        PlayerPrefs.SetString("DailyMissionSymbol3", version);
+        PlayerPrefs.SetString("DailyMissionSymbol3", symbol);
     }
 
     /// <summary>
@@ -794,10 +794,10 @@ public class GameData : MonoBehaviour
     /// <summary>
     /// Save daily mission symbol 4.
     /// </summary>
-    /// <param name="version">Symbol.</param>
-    public static void SaveDailyMissionSymbol4(string version)
+    /// <param name="symbol">Symbol.</param>
+    public static void SaveDailyMissionSymbol4(string symbol)
     {
-        PlayerPrefs.SetString("DailyMissionSymbol4", version);
+        PlayerPrefs.SetString("DailyMissionSymbol4", symbol);
     }
 
     /// <summary>

@@ -142,7 +142,7 @@ public class Missions : MonoBehaviour
 				lastMission = missions.Count;
 			
 			//Check all missions to finish this group
-			bool finishGroup = false;
+			bool groupOpen = false;
 			for(int numMission = firstMission; numMission < lastMission; numMission++)
 			{
 				MissionData mission = missions[numMission];
@@ -150,9 +150,7 @@ public class Missions : MonoBehaviour
 				//Not finish
 				if(GameData.LoadMissionDone(numMission) == false)
 				{
-					// Despite its name, true here means at least one mission in the group is still
-					// open, so the group is not finished.
-					finishGroup = true;
+					groupOpen = true;
 					
 					//Ckeck mission
 					
@@ -215,7 +213,7 @@ public class Missions : MonoBehaviour
 			}
 			
 			//All missions of the group done
-			if(finishGroup == false)
+			if(groupOpen == false)
 				GroupCompleted();
 		}
 		
@@ -230,14 +228,14 @@ public class Missions : MonoBehaviour
 			if(lastMission > missions.Count)
 				lastMission = missions.Count;
 
-			bool finishGroup = false;
+			bool groupOpen = false;
 			for(int numMission = firstMission; numMission < lastMission; numMission++)
 			{
 				MissionData mission = missions[numMission];
 				
 				if(GameData.LoadMissionDone(numMission) == false)
 				{
-					finishGroup = true;
+					groupOpen = true;
 					
 					//Ckeck mission
 					
@@ -261,7 +259,7 @@ public class Missions : MonoBehaviour
 			
 			// Same rule as during a run: the group finishes only when none of its missions is
 			// still open.
-			if(finishGroup == false)
+			if(groupOpen == false)
 				GroupCompleted();
 		}
 	}
