@@ -296,7 +296,7 @@ public class GUICallbacks : MonoBehaviour
         {
             if (AppEventHandler.IsPlayerGameCenterAuthenticated())
             {
-                AlleTro.Bridge.showLeaderboard("LEADERBOARD_ID");
+                AlleTro.Bridge.showLeaderboard(AppEventHandler.LeaderboardId);
             }
             else
             {

@@ -73,8 +73,8 @@ public class GUITextureResolution : MonoBehaviour {
 	private void CalculatePixelSize () {
 		if(device!=null){
 			// A 512-wide texture at pixelSize 1.5 gets width 768; fractions are truncated.
-			texture.width = (int)(((int)texture.mainTexture.width) * device.pixelSize);
-			texture.height = (int)(((int)texture.mainTexture.height) * device.pixelSize);
+			texture.width = (int)(texture.mainTexture.width * device.pixelSize);
+			texture.height = (int)(texture.mainTexture.height * device.pixelSize);
 		}
 	}
 }

@@ -424,14 +424,14 @@ public class GameController : MonoBehaviour {
 	{
 		// The multipliers stack by product. For example, a mission reward of 2, an active multiply
 		// of 2 and fullMultiplyValue 5 make distance grow 20 times faster than speed alone.
-		float divider = Missions.instance.GetScoreMultiplyReward();
-		if(instace.GetPlayerController().IsMultiplyActive()) divider *= GameAttribute.gameAttribute.multiplyValue;
+		float multiplier = Missions.instance.GetScoreMultiplyReward();
+		if(instace.GetPlayerController().IsMultiplyActive()) multiplier *= GameAttribute.gameAttribute.multiplyValue;
 
 		if (instace.GetPlayerController ().IsFullMultiplyActive ()) {
-			divider *= (float) instace.fullMultiplyValue;
+			multiplier *= instace.fullMultiplyValue;
 		}
 
-		float distanceToAdd = GameAttribute.gameAttribute.speed * Time.deltaTime * divider;
+		float distanceToAdd = GameAttribute.gameAttribute.speed * Time.deltaTime * multiplier;
 
 		// Distance stops growing once the next step would reach scoreMax. Missions distances are
 		// also frozen at that point.

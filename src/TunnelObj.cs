@@ -40,8 +40,7 @@ public class TunnelObj : MonoBehaviour
         }
         else
         {
-            int dir = 1;
-            transform.Translate(Vector3.forward * dir * speed * Time.deltaTime, Space.Self);
+            transform.Translate(Vector3.forward * speed * Time.deltaTime, Space.Self);
         }
     }
 
